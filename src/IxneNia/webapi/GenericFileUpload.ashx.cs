@@ -7,7 +7,6 @@ using System.IO;
 using IxneNia.CommonUtility;
 using IxneNia.Model;
 using IxneNia.Model.Enums;
-using IxneNia.Model.Attachment;
 using IxneNia.Controller.Empanel;
 using System.Configuration;
 using System.Web.Script.Serialization;

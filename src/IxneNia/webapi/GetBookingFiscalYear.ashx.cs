@@ -8,11 +8,9 @@ using IxneNia.CommonUtility;
 using IxneNia.Model;
 using IxneNia.Model.Enums;
 using IxneNia.Model.Empanel;
-using IxneNia.Controller.Dropdown;
 
 using IxneNia.Model.Master;
 using IxneNia.Controller.Master;
-using IxneNia.Model.Dropdown;
 
 
 namespace IxneNia.webapi
