@@ -2,7 +2,7 @@
 """Stand-in for the outside services IxneNia calls, which cannot be had here (standard library only):
 - Salesforce OAuth token:  POST /services/oauth2/token?grant_type=password&client_id=&client_secret=&username=&password=
   issues a new access token only for the client and user in the config file, and refuses others.
-- SMS gateway:             GET /sms?to=&text=          records the message in RECORDS/sms.jsonl.
+- SMS gateway:             GET /sms?to=&text=[&template=]  records the message in RECORDS/sms.jsonl.
 - Firebase Cloud Messaging: POST /fcm/send (JSON {to, notification}) with "Authorization: key=SERVER_KEY":
   records the push in RECORDS/push.jsonl and answers per token as the push service does.
 - Partner API:             GET /HerokuCommonAPI/getViewBookings?pancrd=  and  .../getViewEnquirys?pancrd=
@@ -36,7 +36,7 @@ class Handler(BaseHTTPRequestHandler):
         url = urlparse(self.path)
         q = {k: v[0] for k, v in parse_qs(url.query).items()}
         if url.path == "/sms":
-            record("sms", {"to": q.get("to"), "text": q.get("text"), "time": time.time()})
+            record("sms", dict(q, time=time.time()))
             return self.answer(200, {"status": "sent", "to": q.get("to")})
         for name, kind in (("getViewBookings", "bookings"), ("getViewEnquirys", "enquiries")):
             if url.path.endswith("/" + name):

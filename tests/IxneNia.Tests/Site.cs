@@ -54,7 +54,26 @@ namespace IxneNia.Tests
             return File.Exists(file) ? File.ReadAllLines(file).Select(Json).ToList() : new List<JsonElement>();
         }
 
+        /// <summary>Registers a new broker firm with its contact through InsertEmpanelment.</summary>
+        public static async Task<Broker> Register()
+        {
+            var broker = new Broker { Email = Guid.NewGuid().ToString("N")[..10] + "@broker.example", Mobile = "98" + Random.Shared.Next(10000000, 99999999), Pan = "PAN" + Random.Shared.Next(1000000, 9999999) };
+            var data = Json(await Post("webapi/InsertEmpanelment.ashx", ("empl", JsonSerializer.Serialize(new
+            {
+                EmpanelmentName = "Acme Realty", Pan_No = broker.Pan, Name = "Ravi Kumar", broker.Email, broker.Mobile, Password = "first-pass",
+                RegAddress = "1 Main Road", RegCity = "Pune", RegState = "MH", RegCountry = "India", RegZipCode = "411001"
+            })))).GetProperty("data")[0];
+            broker.EmplID = data.GetProperty("EmplID").GetInt32().ToString();
+            broker.EmplContID = data.GetProperty("EmplContID").GetInt32().ToString();
+            return broker;
+        }
+
         public static string Field(string html, string name) =>
             WebUtility.HtmlDecode(Regex.Match(html, "id=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value);
+    }
+
+    public class Broker
+    {
+        public string EmplID, EmplContID, Email, Mobile, Pan;
     }
 }

@@ -6,3 +6,51 @@ CREATE TABLE tblAdmin (
   type VARCHAR(20) NOT NULL,
   region VARCHAR(100)
 );
+
+CREATE TABLE tblMailTemplate (
+  Code VARCHAR(50) PRIMARY KEY,
+  Subject VARCHAR(500) NOT NULL,
+  Body TEXT NOT NULL
+);
+INSERT INTO tblMailTemplate (Code, Subject, Body) VALUES
+('PASSCH', 'Password Changed', '<div>Dear #EmpanelmentName#,</div><div>&nbsp;</div><div>The password of your Caldebex Partner Connect account has been changed.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>'),
+('FORPASS', 'Your New Password', '<div>Dear #EmpanelmentName#,</div><div>&nbsp;</div><div>Your new password for Caldebex Partner Connect is #Password#. Please change it after you log in.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>');
+
+-- broker firms, and their contacts who log in with Email and Password
+CREATE TABLE tblEmpanelment (
+  EmplID INT AUTO_INCREMENT PRIMARY KEY,
+  EmpanelmentName VARCHAR(200),
+  Pan_No VARCHAR(20),
+  RegAddress VARCHAR(500), RegCity VARCHAR(100), RegState VARCHAR(100), RegCountry VARCHAR(100), RegZipCode VARCHAR(20), AddrProof VARCHAR(500),
+  CommAddress VARCHAR(500), CommCity VARCHAR(100), CommState VARCHAR(100), CommCountry VARCHAR(100), CommZipPostal VARCHAR(20),
+  IsApproved CHAR(1) NOT NULL DEFAULT 'N',
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE tblEmpanelmentContact (
+  EmplContID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT NOT NULL,
+  Name VARCHAR(200), Email VARCHAR(200), Mobile VARCHAR(20), Password VARCHAR(100)
+);
+CREATE TABLE tblEmplContDeviceLog (
+  EmplContDeviceLogID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplContID INT,
+  DeviceToken VARCHAR(500) NOT NULL,
+  MobilePlatform VARCHAR(50),
+  IsActive CHAR(1) NOT NULL DEFAULT 'Y',
+  LastAccessed DATETIME,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE tblEmplLogout (
+  LogoutID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplContID INT,
+  DeviceToken VARCHAR(500),
+  LogoutOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE tblOTP (
+  OTPID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplContID INT,
+  Mobile VARCHAR(20),
+  Pin VARCHAR(10) NOT NULL,
+  ValidTill DATETIME NOT NULL,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

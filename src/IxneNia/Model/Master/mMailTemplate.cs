@@ -1,0 +1,9 @@
+namespace IxneNia.Model.Master
+{
+    public class mMailTemplate
+    {
+        public string Code { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+    }
+}

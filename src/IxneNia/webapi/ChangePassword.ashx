@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ChangePassword.ashx.cs" Class="IxneNia.webapi.ChangePassword" %>

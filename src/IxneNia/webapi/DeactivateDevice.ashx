@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="DeactivateDevice.ashx.cs" Class="IxneNia.webapi.DeactivateDevice" %>

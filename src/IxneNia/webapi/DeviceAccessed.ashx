@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="DeviceAccessed.ashx.cs" Class="IxneNia.webapi.DeviceAccessed" %>

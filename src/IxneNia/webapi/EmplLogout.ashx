@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="EmplLogout.ashx.cs" Class="IxneNia.webapi.EmplLogout" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ForgotPassword.ashx.cs" Class="IxneNia.webapi.ForgotPassword" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GenericFileUpload.ashx.cs" Class="IxneNia.webapi.GenericFileUpload" %>

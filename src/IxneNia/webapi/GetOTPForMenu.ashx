@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetOTPForMenu.ashx.cs" Class="IxneNia.webapi.GetOTPForMenu" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="InsertEmpanelment.ashx.cs" Class="IxneNia.webapi.InsertEmpanelment" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SaveEmplContDeviceLog.ashx.cs" Class="IxneNia.webapi.SaveEmplContDeviceLog" %>

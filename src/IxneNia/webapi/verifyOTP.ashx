@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="verifyOTP.ashx.cs" Class="IxneNia.webapi.verifyOTP" %>
