@@ -44,8 +44,8 @@ namespace IxneNia.Tests
 
         /// <summary>The messages the mail sink holds for this address, oldest first.</summary>
         public static List<MimeMessage> Mails(string to) =>
-            Directory.GetFiles(Path.Combine(Run, "Maildir/new")).Select(f => MimeMessage.Load(f))
-                .Where(m => m.To.Mailboxes.Any(a => a.Address == to)).OrderBy(m => m.Date).ToList();
+            Directory.GetFiles(Path.Combine(Run, "Maildir/new")).OrderBy(File.GetLastWriteTimeUtc).Select(f => MimeMessage.Load(f))
+                .Where(m => m.To.Mailboxes.Any(a => a.Address == to)).ToList();
 
         /// <summary>What the stand-in recorded: sms, push or tokens.</summary>
         public static List<JsonElement> Records(string kind)
@@ -55,9 +55,9 @@ namespace IxneNia.Tests
         }
 
         /// <summary>Registers a new broker firm with its contact through InsertEmpanelment.</summary>
-        public static async Task<Broker> Register()
+        public static async Task<Broker> Register(string pan = null)
         {
-            var broker = new Broker { Email = Guid.NewGuid().ToString("N")[..10] + "@broker.example", Mobile = "98" + Random.Shared.Next(10000000, 99999999), Pan = "PAN" + Random.Shared.Next(1000000, 9999999) };
+            var broker = new Broker { Email = Guid.NewGuid().ToString("N")[..10] + "@broker.example", Mobile = "98" + Random.Shared.Next(10000000, 99999999), Pan = pan ?? "PAN" + Random.Shared.Next(1000000, 9999999) };
             var data = Json(await Post("webapi/InsertEmpanelment.ashx", ("empl", JsonSerializer.Serialize(new
             {
                 EmpanelmentName = "Acme Realty", Pan_No = broker.Pan, Name = "Ravi Kumar", broker.Email, broker.Mobile, Password = "first-pass",

@@ -54,3 +54,24 @@ CREATE TABLE tblOTP (
   ValidTill DATETIME NOT NULL,
   CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
+
+-- bookings and enquiries (walk-ins) of each contact, as BrokerDataSync brings them from the partner API
+CREATE TABLE tblBrokerBooking (
+  BookingID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT, EmplContID INT,
+  BookingNo VARCHAR(50), SFDCProjectID VARCHAR(50), ProjectName VARCHAR(200), Location VARCHAR(100),
+  CustomerName VARCHAR(200), UnitNo VARCHAR(50), BookingDate DATE, NetBV DECIMAL(18,2),
+  IsCancelled CHAR(1) NOT NULL DEFAULT 'N',
+  FiscalYearID INT, Quarter VARCHAR(20)
+);
+CREATE TABLE tblBrokerEnquiry (
+  EnquiryID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT, EmplContID INT,
+  EnquiryNo VARCHAR(50), SFDCProjectID VARCHAR(50), ProjectName VARCHAR(200), Location VARCHAR(100),
+  CustomerName VARCHAR(200), WalkinDate DATE, EnquiryStatus VARCHAR(50),
+  FiscalYearID INT, Quarter VARCHAR(20)
+);
+INSERT INTO tblMailTemplate (Code, Subject, Body) VALUES
+('EXCELBOOKING', 'Bookings of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your bookings of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>'),
+('EXCELCLBOOKING', 'Cancelled Bookings of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your cancelled bookings of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>'),
+('EXCELWALKIN', 'Walk-ins of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your walk-ins of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>');

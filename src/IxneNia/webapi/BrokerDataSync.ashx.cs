@@ -60,7 +60,7 @@ namespace IxneNia.webapi
             mEmpanelmentContact empl = objEmpCon.GetEmpanelmentContactDetails(EmplContID);
 
             //Booking
-            string url = "https://partnerapi.example:8085/HerokuCommonAPI/getViewBookings?pancrd=" + empl.Pan_No;
+            string url = System.Configuration.ConfigurationManager.AppSettings["PartnerAPIURL"] + "getViewBookings?pancrd=" + empl.Pan_No;
             WebRequest request = WebRequest.Create(url);
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             String data;
@@ -84,7 +84,7 @@ namespace IxneNia.webapi
             }
 
             // BROKER ENQUIRY
-            url = "https://partnerapi.example:8085/HerokuCommonAPI/getViewEnquirys?pancrd=" + empl.Pan_No;
+            url = System.Configuration.ConfigurationManager.AppSettings["PartnerAPIURL"] + "getViewEnquirys?pancrd=" + empl.Pan_No;
             request = WebRequest.Create(url);
             response = (HttpWebResponse)request.GetResponse();
 

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetEnquiryData.ashx.cs" Class="IxneNia.webapi.GetEnquiryData" %>

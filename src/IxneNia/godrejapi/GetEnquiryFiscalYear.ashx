@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetEnquiryFiscalYear.ashx.cs" Class="IxneNia.webapi.GetEnquiryFiscalYear" %>

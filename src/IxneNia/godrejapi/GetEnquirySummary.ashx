@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetEnquirySummary.ashx.cs" Class="IxneNia.webapi.GetEnquirySummary" %>

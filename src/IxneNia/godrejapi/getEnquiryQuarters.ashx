@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="getEnquiryQuarters.ashx.cs" Class="IxneNia.webapi.getEnquiryQuarters" %>

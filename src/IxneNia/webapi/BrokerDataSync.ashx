@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="BrokerDataSync.ashx.cs" Class="IxneNia.webapi.BrokerDataSync" %>

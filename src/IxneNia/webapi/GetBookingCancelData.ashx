@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetBookingCancelData.ashx.cs" Class="IxneNia.webapi.GetBookingCancelData" %>

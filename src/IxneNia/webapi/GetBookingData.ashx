@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetBookingData.ashx.cs" Class="IxneNia.webapi.GetBookingData" %>

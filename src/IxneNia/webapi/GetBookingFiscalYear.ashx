@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetBookingFiscalYear.ashx.cs" Class="IxneNia.webapi.GetBookingFiscalYear" %>

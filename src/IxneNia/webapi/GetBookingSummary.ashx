@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetBookingSummary.ashx.cs" Class="IxneNia.webapi.GetBookingCancelSummary" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetEnquirySummaryNew.ashx.cs" Class="IxneNia.webapi.GetEnquirySummaryNew" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="MailBookingCancelExcel.ashx.cs" Class="IxneNia.webapi.MailBookingCancelExcel" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="MailBookingExcel.ashx.cs" Class="IxneNia.webapi.MailBookingExcel" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="MailEnquiryExcel.ashx.cs" Class="IxneNia.webapi.MailEnquiryExcel" %>

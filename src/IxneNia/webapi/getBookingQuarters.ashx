@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="getBookingQuarters.ashx.cs" Class="IxneNia.webapi.getBookingQuarters" %>
