@@ -75,3 +75,22 @@ INSERT INTO tblMailTemplate (Code, Subject, Body) VALUES
 ('EXCELBOOKING', 'Bookings of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your bookings of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>'),
 ('EXCELCLBOOKING', 'Cancelled Bookings of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your cancelled bookings of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>'),
 ('EXCELWALKIN', 'Walk-ins of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your walk-ins of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>');
+
+-- invoices of the broker firms, brought in from outside this program; an attachment's body is a base64 PDF
+CREATE TABLE tblProject (
+  ProjectID VARCHAR(50) PRIMARY KEY,
+  Project VARCHAR(200), Location VARCHAR(100), Region VARCHAR(100)
+);
+CREATE TABLE tblInvoice (
+  ID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT NOT NULL, ProjectID VARCHAR(50) NOT NULL,
+  InvoiceNo VARCHAR(50), InvoiceDate DATE, Amount DECIMAL(18,2), CustomerName VARCHAR(200), PoNumber VARCHAR(50),
+  SFDC_PropStrengthPrimaryApplicantNameC VARCHAR(200), SFDC_cip_tower VARCHAR(50), SFDC_Wing_Block VARCHAR(50), SFDC_house_unit VARCHAR(50)
+);
+CREATE TABLE tblInvoiceAttachment (
+  AttachmentID INT AUTO_INCREMENT PRIMARY KEY,
+  InvoiceID INT NOT NULL,
+  FILENAME VARCHAR(200), AttachmentBody LONGTEXT
+);
+INSERT INTO tblMailTemplate (Code, Subject, Body) VALUES
+('EXCELINVOICE', 'Invoices of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your invoices of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>');

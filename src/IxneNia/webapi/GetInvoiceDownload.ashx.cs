@@ -29,7 +29,7 @@ namespace IxneNia.webapi
 
             result = Newtonsoft.Json.Linq.JObject.Parse(context.Request["data"]);
 
-            switch (result.module)
+            switch ((string)result.module)
             {
                 case "invoice_details":
 

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetInvoiceDownload.ashx.cs" Class="IxneNia.webapi.GetInvoiceDownload" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="MailInvoiceExcel.ashx.cs" Class="IxneNia.webapi.MailInvoiceExcel" %>
