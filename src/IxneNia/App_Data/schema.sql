@@ -94,3 +94,15 @@ CREATE TABLE tblInvoiceAttachment (
 );
 INSERT INTO tblMailTemplate (Code, Subject, Body) VALUES
 ('EXCELINVOICE', 'Invoices of ##FiscalYear##', '<div>Dear ##ToName##,</div><div>&nbsp;</div><div>Please find attached your invoices of ##FiscalYear##.</div><div><br />Thanks &amp; Regards<br />Caldebex Partner Connect Team</div>');
+
+-- RERA and GST documents of the broker firms
+CREATE TABLE tblEmplRera (
+  ReraID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT NOT NULL,
+  State VARCHAR(100), Rera_no VARCHAR(100), Rera_Certi TEXT
+);
+CREATE TABLE tblEmplGst (
+  GstID INT AUTO_INCREMENT PRIMARY KEY,
+  EmplID INT NOT NULL,
+  State VARCHAR(100), Gst_no VARCHAR(100), Gst_Certi TEXT
+);

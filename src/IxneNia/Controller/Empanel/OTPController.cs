@@ -56,6 +56,15 @@ namespace IxneNia.Controller.Empanel
         }
 
         /// <summary>
+        /// Whether pin is a still valid OTP of the contact for that mobile number.
+        /// </summary>
+        public static bool IsValidOTP(string emplContID, string mobile, string pin)
+        {
+            return DBHelper.GetDataSet("SELECT OTPID FROM tblOTP WHERE EmplContID = @p0 AND Mobile = @p1 AND Pin = @p2 AND ValidTill > NOW()",
+                emplContID, mobile, pin).Tables[0].Rows.Count > 0;
+        }
+
+        /// <summary>
         /// Sends a text through the SMS gateway of the SMSURL setting.
         /// </summary>
         public static void SendSMS(string mobile, string text, string templateID = null)

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetProfileData.ashx.cs" Class="IxneNia.webapi.GetProfileData" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetEOIOTP.ashx.cs" Class="IxneNia.webapi.GetEOIOTP" %>
