@@ -106,3 +106,23 @@ CREATE TABLE tblEmplGst (
   EmplID INT NOT NULL,
   State VARCHAR(100), Gst_no VARCHAR(100), Gst_Certi TEXT
 );
+
+-- push notifications, written by the admin site; each send to a device is logged
+CREATE TABLE tblNotification (
+  NotificationID INT AUTO_INCREMENT PRIMARY KEY,
+  Title VARCHAR(200) NOT NULL, Message TEXT NOT NULL,
+  ScheduledOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  IsSent CHAR(1) NOT NULL DEFAULT 'N', SentOn DATETIME
+);
+CREATE TABLE tblNotificationLog (
+  NotificationLogID INT AUTO_INCREMENT PRIMARY KEY,
+  NotificationID INT NOT NULL, EmplContDeviceLogID INT NOT NULL,
+  IsSuccess CHAR(1) NOT NULL, Response TEXT,
+  SentOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE tblTracker (
+  TrackerID INT AUTO_INCREMENT PRIMARY KEY,
+  Flag VARCHAR(20) NOT NULL,
+  UserName VARCHAR(200), JsonData TEXT, Identifier VARCHAR(200), Module VARCHAR(100), Region VARCHAR(100), NotificationId VARCHAR(50),
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);

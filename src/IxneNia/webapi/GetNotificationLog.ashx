@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetNotificationLog.ashx.cs" Class="IxneNia.webapi.GetNotificationLog" %>

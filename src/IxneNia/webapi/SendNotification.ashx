@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SendNotification.ashx.cs" Class="IxneNia.webapi.SendNotification" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="TrackerAPI.ashx.cs" Class="IxneNia.webapi.TrackerAPI" %>
