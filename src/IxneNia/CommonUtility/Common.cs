@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 
@@ -24,14 +25,15 @@ namespace IxneNia.CommonUtility
         public static List<T> ToObject<T>(DataTable table) where T : new()
         {
             List<T> list = new List<T>();
+            PropertyInfo[] props = table.Columns.Cast<DataColumn>()
+                .Select(col => typeof(T).GetProperty(col.ColumnName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase)).ToArray();
             foreach (DataRow row in table.Rows)
             {
                 T item = new T();
-                foreach (DataColumn col in table.Columns)
+                for (int i = 0; i < props.Length; i++)
                 {
-                    PropertyInfo prop = typeof(T).GetProperty(col.ColumnName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                    if (prop != null && prop.CanWrite && row[col] != DBNull.Value)
-                        prop.SetValue(item, prop.PropertyType == typeof(string) ? Convert.ToString(row[col]) : Convert.ChangeType(row[col], prop.PropertyType));
+                    if (props[i] != null && props[i].CanWrite && row[i] != DBNull.Value)
+                        props[i].SetValue(item, props[i].PropertyType == typeof(string) ? Convert.ToString(row[i]) : Convert.ChangeType(row[i], props[i].PropertyType));
                 }
                 list.Add(item);
             }

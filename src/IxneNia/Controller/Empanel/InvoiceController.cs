@@ -24,7 +24,8 @@ namespace IxneNia.Controller.Empanel
         public DataSet GetAttachmentByInvoices(mInvoices obj)
         {
             return DBHelper.GetDataSet("SELECT i.SFDC_PropStrengthPrimaryApplicantNameC, i.SFDC_cip_tower, i.SFDC_Wing_Block, i.SFDC_house_unit, a.AttachmentBody, a.FILENAME"
-                + Invoices.Replace("tblInvoice i", "tblInvoiceAttachment a JOIN tblInvoice i ON i.ID = a.InvoiceID") + " AND i.ID = @p1 ORDER BY a.AttachmentID", obj.EmplId, obj.InvoiceId);
+                + " FROM tblInvoiceAttachment a JOIN tblInvoice i ON i.ID = a.InvoiceID JOIN tblEmpanelmentContact c ON c.EmplID = i.EmplID"
+                + " WHERE c.EmplContID = @p0 AND i.ID = @p1 ORDER BY a.AttachmentID", obj.EmplId, obj.InvoiceId);
         }
 
         /// <summary>

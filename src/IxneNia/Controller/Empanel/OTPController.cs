@@ -14,18 +14,19 @@ namespace IxneNia.Controller.Empanel
     {
         private static readonly Random random = new Random();
 
-        // the still valid OTP that was sent to the contact's own mobile
-        private const string OwnOtp = @"FROM tblOTP o JOIN tblEmpanelmentContact c ON c.EmplContID = o.EmplContID AND c.Mobile = o.Mobile
-            WHERE o.EmplContID = @p0 AND o.ValidTill > NOW()";
-
+        /// <summary>
+        /// The newest still valid OTP that was sent to the contact's own mobile.
+        /// </summary>
         public mOTP ExistingOtp(string emplContID)
         {
-            return Common.ToObject<mOTP>(DBHelper.GetDataSet("SELECT o.Pin " + OwnOtp + " ORDER BY o.OTPID DESC LIMIT 1", emplContID).Tables[0]).FirstOrDefault();
+            return Common.ToObject<mOTP>(DBHelper.GetDataSet(@"SELECT o.Pin FROM tblOTP o JOIN tblEmpanelmentContact c ON c.EmplContID = o.EmplContID AND c.Mobile = o.Mobile
+                WHERE o.EmplContID = @p0 AND o.ValidTill > NOW() ORDER BY o.OTPID DESC LIMIT 1", emplContID).Tables[0]).FirstOrDefault();
         }
 
         public bool verifyOTP(string emplContID, string otp)
         {
-            return DBHelper.GetDataSet("SELECT o.Pin " + OwnOtp + " AND o.Pin = @p1", emplContID, otp).Tables[0].Rows.Count > 0;
+            mEmpanelmentContact contact = new EmpanelmentController().GetEmpanelmentContactDetails(emplContID);
+            return contact != null && IsValidOTP(emplContID, contact.Mobile, otp);
         }
 
         public int SendOTP(mEmpanelmentContact contact, string templateID)

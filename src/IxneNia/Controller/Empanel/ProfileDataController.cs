@@ -91,8 +91,8 @@ namespace IxneNia.Controller.Empanel
         /// </summary>
         public DataSet GetEmplReraGst(string userid, string doctype)
         {
-            string table = doctype == "GET_GST" ? "tblEmplGst d" : "tblEmplRera d";
-            return DBHelper.GetDataSet("SELECT d.*" + OfContact.Replace("tblEmpanelment e", table).Replace("e.EmplID", "d.EmplID") + " ORDER BY 1", userid);
+            string table = doctype == "GET_GST" ? "tblEmplGst" : "tblEmplRera";
+            return DBHelper.GetDataSet("SELECT d.* FROM " + table + " d JOIN tblEmpanelmentContact c ON c.EmplID = d.EmplID WHERE c.EmplContID = @p0 ORDER BY 1", userid);
         }
 
         private bool IsOwnLogin(string userid, string inputUser, string inputPass)
