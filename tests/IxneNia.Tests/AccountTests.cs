@@ -45,6 +45,8 @@ namespace IxneNia.Tests
         [Fact]
         public async Task MenuOtpIsTextedOnceAndMailedEachTimeThenVerified()
         {
+            var unknown = Site.Json(await Site.Get("webapi/GetOTPForMenu.ashx?userid=0"));
+            Assert.Equal(("Error", "Broker ID Not found"), (unknown.GetProperty("status").GetString(), unknown.GetProperty("msg").GetString()));
             var broker = await Site.Register();
             await Site.Get("webapi/GetOTPForMenu.ashx?userid=" + broker.EmplContID);
             await Site.Get("webapi/GetOTPForMenu.ashx?userid=" + broker.EmplContID);

@@ -19,12 +19,11 @@ namespace IxneNia.webapi
 
             string Userid = context.Request["userid"];
             EmailService mail = new EmailService();
-            
-            if (output != null)
+            mEmpanelmentContact empCon = _conEmpanelment.GetEmpanelmentContactDetails(Userid);
+            if (empCon != null)
             {
 
                 mOTP otp = _conOTP.ExistingOtp(Userid);
-                mEmpanelmentContact empCon = _conEmpanelment.GetEmpanelmentContactDetails(Userid);
                 if (otp == null)
                 {
                     otp = new mOTP();
