@@ -34,7 +34,7 @@ namespace IxneNia.webapi
                 foreach (UFile f in files)
                 {
 
-                    File.WriteAllBytes(uploadPath + f.file_name, Convert.FromBase64String(f.file_base64_encoded.Replace("\"","").Trim()));
+                    File.WriteAllBytes(uploadPath + Path.GetFileName(f.file_name), Convert.FromBase64String(f.file_base64_encoded.Replace("\"","").Trim()));
                 }
                 op.status = Status.Success.ToString();
                 op.statusCode = Convert.ToInt32(Status.Success);

@@ -35,7 +35,7 @@ namespace IxneNia.webapi
                     using (XLWorkbook wb = new XLWorkbook())
                     {
                         wb.Worksheets.Add(ds.Tables[0], "Walkin");
-                        pathToExport = pathToExport + "Walkin_" + userId + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmssffff") + ".xlsx";
+                        pathToExport = pathToExport + "Walkin_" + System.IO.Path.GetFileName(userId) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmssffff") + ".xlsx";
                         wb.SaveAs(pathToExport);
                         if (ds.Tables[1].Rows.Count > 0)
                         {
