@@ -31,9 +31,13 @@ namespace IxneNia.Tests
             Assert.Equal(new object[] { "BK-005", "N", 2023, "Q4-2023-24" }, rows[4].ItemArray);
             Assert.Equal(3, Site.Db("SELECT * FROM tblBrokerEnquiry WHERE EmplContID = @p0", broker.EmplContID).Rows.Count);
 
+            Assert.Equal(500, Site.Json(await Site.Get("webapi/BrokerDataSync.ashx?userid=0")).GetProperty("statusCode").GetInt32());
+
+            // a booking without a date fails that firm's sync, not the others'
+            var undated = await Site.Register("AAAPB9999Z");
             var approved = await Site.Register("AAAPB1234C");
-            Site.Db("UPDATE tblEmpanelment SET IsApproved = 'Y' WHERE EmplID = @p0", approved.EmplID);
-            await Site.Get("webapi/BrokerDataSync.ashx");
+            Site.Db("UPDATE tblEmpanelment SET IsApproved = 'Y' WHERE EmplID IN (@p0, @p1)", undated.EmplID, approved.EmplID);
+            Assert.Equal(500, Site.Json(await Site.Get("webapi/BrokerDataSync.ashx")).GetProperty("statusCode").GetInt32());
             Assert.Equal(5, Site.Db("SELECT * FROM tblBrokerBooking WHERE EmplContID = @p0", approved.EmplContID).Rows.Count);
         }
 

@@ -2,6 +2,7 @@ using IxneNia.Controller.Empanel;
 using IxneNia.CommonUtility;
 using IxneNia.Model;
 using IxneNia.Model.Empanel;
+using IxneNia.Model.Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,14 +44,25 @@ namespace IxneNia.webapi
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         WLog.WriteLog("row[EmplContID] = " + row["EmplContID"].ToString(), "BrokerDataSync");
-                        UpdateData(row["EmplContID"].ToString());
+                        try
+                        {
+                            UpdateData(row["EmplContID"].ToString());
+                        }
+                        catch (Exception ex)
+                        {
+                            op.status = Status.ServerError.ToString();
+                            op.statusCode = Convert.ToInt32(Status.ServerError);
+                            op.msg = ex.Message;
+                        }
                     }
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                op.status = Status.ServerError.ToString();
+                op.statusCode = Convert.ToInt32(Status.ServerError);
+                op.msg = ex.Message;
             }
             context.Response.Write(Common.JSONSerialize(op));
         }
