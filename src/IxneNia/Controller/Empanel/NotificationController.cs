@@ -31,8 +31,18 @@ namespace IxneNia.Controller.Empanel
             {
                 foreach (DataRow d in devices.Rows)
                 {
-                    string response = Push(d["DeviceToken"].ToString(), n["Title"].ToString(), n["Message"].ToString(), n["NotificationID"].ToString());
-                    bool sent = (int)JObject.Parse(response)["success"] > 0;
+                    string response;
+                    bool sent;
+                    try
+                    {
+                        response = Push(d["DeviceToken"].ToString(), n["Title"].ToString(), n["Message"].ToString(), n["NotificationID"].ToString());
+                        sent = (int?)JObject.Parse(response)["success"] > 0;
+                    }
+                    catch (WebException ex)
+                    {
+                        response = ex.Message;
+                        sent = false;
+                    }
                     DBHelper.GetDataSet("INSERT INTO tblNotificationLog (NotificationID, EmplContDeviceLogID, IsSuccess, Response) VALUES (@p0, @p1, @p2, @p3)",
                         n["NotificationID"], d["EmplContDeviceLogID"], sent ? "Y" : "N", response);
                     if (sent) count++;
