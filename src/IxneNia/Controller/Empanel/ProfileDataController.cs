@@ -5,7 +5,7 @@ using IxneNia.Model.Empanel;
 namespace IxneNia.Controller.Empanel
 {
     /// <summary>
-    /// The broker's profile, by contact (EmplContID); changes need the contact's own log-in (email and password).
+    /// The broker's profile, by contact (EmplContID); changes of contact number, email and communication address need the contact's own log-in (email and password).
     /// </summary>
     public class ProfileDataController
     {
