@@ -33,7 +33,7 @@ namespace IxneNia.webapi
             List<mBrokerEnquiryMoblie> enquiryFormData = Common.ToObject<mBrokerEnquiryMoblie>(ds.Tables[0]);
 
             output.data = enquiryFormData;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }

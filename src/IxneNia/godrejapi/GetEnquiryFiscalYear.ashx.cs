@@ -33,7 +33,7 @@ namespace IxneNia.webapi
            }
 
             output.data = fiscalyear;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
 

@@ -85,7 +85,7 @@ namespace IxneNia.webapi
                 }).ToList();
 
                 output.data = doc;
-                output.status = ((Status)Status.Success).ToString();
+                output.status = Status.Success.ToString();
                 output.statusCode = Convert.ToInt32(Status.Success);
                 context.Response.Write(Common.JSONSerialize(output));
             }
@@ -101,7 +101,7 @@ namespace IxneNia.webapi
                 }).ToList();
 
                 output.data = doc;
-                output.status = ((Status)Status.Success).ToString();
+                output.status = Status.Success.ToString();
                 output.statusCode = Convert.ToInt32(Status.Success);
                 context.Response.Write(Common.JSONSerialize(output));
             }
@@ -129,7 +129,7 @@ namespace IxneNia.webapi
             }
 
             output.data = UpdateFlag;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -155,7 +155,7 @@ namespace IxneNia.webapi
             }
 
             output.data = UpdateFlag;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -172,7 +172,7 @@ namespace IxneNia.webapi
             string res = profileDataController.ValidateLogin(userid, input_user, input_pass);
 
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
 
@@ -199,7 +199,7 @@ namespace IxneNia.webapi
             string res = profileDataController.UpdateRegAddress(userid, newRegAddress, newRegCountry, newRegState, newRegCity, newRegZipCode, addrProof);
 
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -246,7 +246,7 @@ namespace IxneNia.webapi
             }
 
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -288,7 +288,7 @@ namespace IxneNia.webapi
             }
 
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -326,7 +326,7 @@ namespace IxneNia.webapi
             }
 
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -349,7 +349,7 @@ namespace IxneNia.webapi
 
             string res = profileDataController.SendOTP(userid, new_contact);
             output.data = res;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -363,7 +363,7 @@ namespace IxneNia.webapi
             DataSet ds = profileDataController.GetProfileData(userid);
             List<mProfileData> actionDetails = Common.ToObject<mProfileData>(ds.Tables[0]);
             output.data = actionDetails;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -377,7 +377,7 @@ namespace IxneNia.webapi
             DataSet ds = profileDataController.GetUserProfileDetails(userid);
             List<mEmpanelment> actionDetails = Common.ToObject<mEmpanelment>(ds.Tables[0]);
             output.data = actionDetails;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
         }
@@ -404,7 +404,7 @@ namespace IxneNia.webapi
                 responseO = (Dictionary<string, object>)item;
                 
                 output.data = (responseO["access_token"]).ToString();
-                output.status = ((Status)Status.Success).ToString();
+                output.status = Status.Success.ToString();
                 output.statusCode = Convert.ToInt32(Status.Success);
                 context.Response.Write(Common.JSONSerialize(output));
                 

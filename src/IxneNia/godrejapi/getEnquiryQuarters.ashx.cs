@@ -28,7 +28,7 @@ namespace IxneNia.webapi
             List<mQuarter> dobrej = Common.ToObject<mQuarter>(ds.Tables[0]);
 
             output.data = dobrej;
-            output.status = ((Status)Status.Success).ToString();
+            output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
 
