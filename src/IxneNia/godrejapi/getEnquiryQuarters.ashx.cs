@@ -25,9 +25,9 @@ namespace IxneNia.webapi
             string userid = context.Request["userid"];
             DataSet ds = brokerSFDCDataController.GetBrokerEnquiryQuarter(userid,"");
 
-            List<mQuarter> dobrej = Common.ToObject<mQuarter>(ds.Tables[0]);
+            List<mQuarter> quarters = Common.ToObject<mQuarter>(ds.Tables[0]);
 
-            output.data = dobrej;
+            output.data = quarters;
             output.status = Status.Success.ToString();
             output.statusCode = Convert.ToInt32(Status.Success);
             context.Response.Write(Common.JSONSerialize(output));
