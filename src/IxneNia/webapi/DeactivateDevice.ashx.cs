@@ -21,10 +21,10 @@ namespace IxneNia.webapi
         {
             context.Response.ContentType = "text/plain";
 
-            String decice = context.Request["Device"];
+            String device = context.Request["Device"];
 
-            WLog.WriteLog("jsonempl=" + decice, "Device Status");
-            mEmplContDeviceLog data = Common.JSONDeSerialize<mEmplContDeviceLog>(decice);
+            WLog.WriteLog("jsonempl=" + device, "Device Status");
+            mEmplContDeviceLog data = Common.JSONDeSerialize<mEmplContDeviceLog>(device);
 
             context.Response.Write(Common.JSONSerialize(SetActiveNo(data)));
         }
