@@ -16,7 +16,7 @@ namespace IxneNia.webapi
         public void ProcessRequest(HttpContext context)
         {
             context.Response.ContentType = "text/plain";
-            EmpanelmentController MailTcntrlobj = new EmpanelmentController();
+            EmpanelmentController objcon = new EmpanelmentController();
             try
             {
                 string Device = context.Request.Form["Device"];
@@ -27,7 +27,7 @@ namespace IxneNia.webapi
                 WLog.WriteLog("mobj.EmplContDeviceLogID = " + mobj.EmplContDeviceLogID, "SaveEmplContDeviceLog");
                 WLog.WriteLog("mobj.EmplContID = " + mobj.EmplContID, "SaveEmplContDeviceLog");
                 WLog.WriteLog("mobj.MobilePlatform = " + mobj.MobilePlatform, "SaveEmplContDeviceLog");
-                DataSet ds = MailTcntrlobj.InsertUpdateEmplContDeviceLog(mobj);
+                DataSet ds = objcon.InsertUpdateEmplContDeviceLog(mobj);
                 WLog.WriteLog("ds.Tables[0].Rows.Count " + ds.Tables[0].Rows.Count, "SaveEmplContDeviceLog");
                 if (ds.Tables[0].Rows.Count > 0)
                 {
