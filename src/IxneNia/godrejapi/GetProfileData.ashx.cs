@@ -337,7 +337,7 @@ namespace IxneNia.webapi
             cs.properties.AddToEmail(toEmail, "Caldebex Connect App");
             cs.properties.MailSubject = title;
             cs.properties.MailBody = body;
-            bool res = cs.SendMail();
+            cs.SendMail();
         }
 
         private void SendOTP(HttpContext context)
@@ -400,8 +400,7 @@ namespace IxneNia.webapi
                 var responseString = Encoding.UTF8.GetString(response);
                 System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                 dynamic item = serializer.DeserializeObject(responseString);
-                var responseO = new Dictionary<string, Object>();
-                responseO = (Dictionary<string, object>)item;
+                var responseO = (Dictionary<string, object>)item;
                 
                 output.data = (responseO["access_token"]).ToString();
                 output.status = Status.Success.ToString();
