@@ -41,7 +41,7 @@ namespace IxneNia.webapi
             }
             catch (Exception ex)
             {
-                op.status = ex.Message.ToString();
+                op.status = ex.Message;
                 op.statusCode = Convert.ToInt32(Status.ServerError);
             }
 
