@@ -60,12 +60,12 @@ namespace IxneNia.Admin
                  NameValueCollection data = new NameValueCollection();
                 data["param1"] = "";
                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;               
-                Uri filerequest = new Uri(ConfigurationManager.AppSettings["SFDCURL"] + ConfigurationManager.AppSettings["GRANTSERVICE"] + "&client_id=" + ConfigurationManager.AppSettings["CLIENTID"] + "&client_secret=" + ConfigurationManager.AppSettings["CLIENTSECRET"] + "&username=" + ConfigurationManager.AppSettings["USERNAME"] + "&password=" + ConfigurationManager.AppSettings["Password"]);
-                var response = wb.UploadValues(filerequest, data);
+                Uri tokenUri = new Uri(ConfigurationManager.AppSettings["SFDCURL"] + ConfigurationManager.AppSettings["GRANTSERVICE"] + "&client_id=" + ConfigurationManager.AppSettings["CLIENTID"] + "&client_secret=" + ConfigurationManager.AppSettings["CLIENTSECRET"] + "&username=" + ConfigurationManager.AppSettings["USERNAME"] + "&password=" + ConfigurationManager.AppSettings["Password"]);
+                var response = wb.UploadValues(tokenUri, data);
                 string responseInString = System.Text.Encoding.UTF8.GetString(response);
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
-                var routes_list = (Dictionary<string, object>)serializer.DeserializeObject(responseInString);
-                string val = routes_list["access_token"].ToString();
+                var tokenResponse = (Dictionary<string, object>)serializer.DeserializeObject(responseInString);
+                string val = tokenResponse["access_token"].ToString();
                 Session["access_token"] = val;              
                 ClientScript.RegisterStartupScript(this.GetType(), "js", "<script>console.log(val);</script>");
             }       
